@@ -249,23 +249,23 @@ namespace GameCommon
         /// <summary>
         /// Returns null when no points have been added.
         /// </summary>
-        public SDPoint GetStartPoint()
+        public DoublePoint GetStartPoint()
         {
             if( points.Count() == 0 )
             {
                 return null;
             }
-            return new SDPoint( points[ 0 ].Key, points[ 0 ].Value );
+            return new DoublePoint( points[ 0 ].Key, points[ 0 ].Value );
         }
 
-        public SDPoint GetEndPoint()
+        public DoublePoint GetEndPoint()
         {
             if( points.Count() == 0 )
             {
                 return null;
             }
             int last = points.Count() - 1;
-            return new SDPoint( points[ last ].Key, points[ last ].Value );
+            return new DoublePoint( points[ last ].Key, points[ last ].Value );
         }
 
         public double GetRange()
@@ -292,9 +292,9 @@ namespace GameCommon
 
             int count = points.Count();
             range_sum = 0;
-            // Accumulating 0.1 in a double drifts, so the final step can overshoot the last index
-            // slightly; Calc extrapolates that tail.
-            for( double i = 0; i < count-1; i += range_detail )
+            // Accumulating 0.1 in a double drifts below the last index, so the bound keeps half a
+            // step of slack; otherwise one more step would run past the end of the curve.
+            for( double i = 0; i < count-1 - range_detail / 2; i += range_detail )
             {
                 DoublePoint p1 = GetPointByIndex( i );
                 DoublePoint p2 = GetPointByIndex( i + range_detail );

@@ -124,7 +124,7 @@ namespace Prireto
                 height = width;
             }
 
-            bitmap = new Bitmap( width, height, PixelFormat.Format32bppArgb );
+            bitmap = new Bitmap( width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb );
 
             // Offset from the pen origin to the bitmap's top-left; it is used when placing the
             // glyph on screen.

@@ -250,6 +250,41 @@ namespace Prireto.Game
         }
     }
     /// <summary>
+    /// Fills the character's wait gauge before an action; the callback runs on Start.
+    /// </summary>
+    public class TimeSequenceAction_ActionBefore : TimeSequenceAction
+    {
+        Character.CharacterBase character;
+        int timer;
+        Action action;
+
+        public TimeSequenceAction_ActionBefore(Character.CharacterBase character, int timer, Action action)
+        {
+            this.character = character;
+            this.timer = timer;
+            this.action = action;
+        }
+        public override void Start()
+        {
+            character.SetMode("行動前待機", timer, 0);
+            action.Invoke();
+        }
+        public override bool Update()
+        {
+            // As in ActionAfter, the gauge does not move while the character is locked.
+            if (character.sequence_lock != null)
+            {
+                return false;
+            }
+            character.wait_gage.value++;
+            return character.wait_gage.value >= character.wait_gage.max;
+        }
+        public override void End()
+        {
+
+        }
+    }
+    /// <summary>
     /// Waits on the character's wait gauge after an action, then returns it to input-waiting mode.
     /// </summary>
     public class TimeSequenceAction_ActionAfter : TimeSequenceAction

@@ -433,7 +433,7 @@ namespace Prireto.Game.Character
 		}
 
 		//バトルエフェクトを適応したダメージ減算、加算の取得
-		protected virtual int GetDamageAtachBattleEffect(int damage, bool is_magick)
+		protected virtual int GetDamageAtachBattleEffect(int damage, bool is_magick = false)
 		{
 			double rate = 1.0;
 
@@ -499,7 +499,7 @@ namespace Prireto.Game.Character
 			public int sub_mode_healing_value = 0;
 			public int sub_mode_atack_timer = -1;
 			public int dead_wait_timer = -1;
-			public BattleStage.Square square;
+			public Square square;
 			public int score;
 		}
 	}

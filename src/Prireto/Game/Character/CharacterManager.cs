@@ -1,3 +1,4 @@
+using static Prireto.Prireto;
 using Prireto.Game.Scene;
 using System;
 using System.Collections.Generic;

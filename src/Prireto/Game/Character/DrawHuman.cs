@@ -1,3 +1,4 @@
+using static Prireto.Prireto;
 using Prireto.Game.Character.Enemy;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;

@@ -1,8 +1,6 @@
+using static Prireto.Prireto;
 using Prireto.Game.Character.Enemy;
 using Prireto.Game.Scene;
-using Prireto.Game.TimeSequence.Chain;
-using Prireto.Game.TimeSequence.Command;
-using Prireto.Game.TimeSequence.Command.HitCheck;
 using System;
 using System.Collections.Generic;
 using System.Linq;

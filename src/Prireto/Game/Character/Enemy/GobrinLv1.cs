@@ -4,6 +4,7 @@
  * fall-and-bounce offset used by both goblins. Each goblin owns one DropIn, ticks it after
  * base.Update and reads GetOffsetY in Draw.
  */
+using static Prireto.Prireto;
 using OpenTK;
 using System;
 using System.Collections.Generic;

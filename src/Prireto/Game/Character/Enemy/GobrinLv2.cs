@@ -5,6 +5,7 @@
  * outer one to the battle scene's time_sequence_manager; the inner one carries the attack timer,
  * the sound and the damage steps.
  */
+using static Prireto.Prireto;
 using OpenTK;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Prireto.Game.BattleEffect;
 using Prireto.Game.Character;
 using Prireto.Game.Scene;
-using Prireto.Game.SubScene;
-using Prireto.Game.TimeSequence;
 using OpenTK.Input;
 using System;
 
