@@ -26,6 +26,8 @@ namespace Prireto.Tests
         public Game()
         {
             form.Show();
+            // The same enemy targets, spawns and voice lines every run.
+            P.random = new Random(1);
         }
 
         public Prireto P => Prireto.prireto;
@@ -78,6 +80,15 @@ namespace Prireto.Tests
             Updates(1);
             Assert.NotEqual("入力待ち", Ally(name).status.main_mode);
             UpdatesUntil(() => Ally(name).status.main_mode == "入力待ち");
+        }
+
+        /// <summary>
+        /// Keeps the single spawns away, so no level-up replaces an enemy while a test watches it.
+        /// </summary>
+        public void HoldSpawns()
+        {
+            var generator = Battle.enemy_generator;
+            generator.GetType().GetField("AddCounter_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(generator, int.MinValue / 2);
         }
 
         public CharacterBase Ally(string name) => Battle.character_manager.player_characters[name];

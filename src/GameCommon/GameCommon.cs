@@ -168,11 +168,11 @@ namespace GameCommon
                 double rot = 0;
                 if( width == 0 )
                 {
-                    rot = 0;
+                    rot = Math.PI / 2.0;
                 }
                 else if( height == 0 )
                 {
-                    rot = Math.PI / 2.0;
+                    rot = 0;
                 }
                 else
                 {

@@ -1,0 +1,3 @@
+#!/bin/sh
+# Started by the library example: shows the folder it runs in.
+echo "running in $(pwd)"
