@@ -16,7 +16,7 @@ namespace Prireto
 
         GLControl gl_control;
         Timer timer = new Timer();
-        global::OpenTK.CommandForm command_form;
+        CommandForm command_form;
 
         public GameBase(Form form, int width, int height, bool vsync)
         {
@@ -50,7 +50,7 @@ namespace Prireto
             {
                 if (command_form == null || command_form.IsDisposed)
                 {
-                    command_form = new global::OpenTK.CommandForm();
+                    command_form = new CommandForm();
                 }
                 command_form.Show();
                 command_form.Activate();
