@@ -89,6 +89,16 @@ namespace Prireto.Tests
                 game.Act("琴葉葵", "魔法 ASMR");
                 Assert.Equal(0, kinoko.status.hp);
                 Assert.Equal(10, goblin.status.hp);
+
+                // With column 0 empty, a dying enemy on the picked square gives way to a living one.
+                game.HoldSpawns();
+                goblin.status.square = game.Battle.battle_stage.GetSquare("敵", 1, 0);
+                var dying = new KinokoLv1(game.Battle, game.P.game_app.textures.kinoko_lv1_texture);
+                game.Battle.enemy_generator.Generate(dying, 1, 1);
+                dying.status.hp = 0;
+                game.Command("ターゲット 1 1");
+                game.Updates(1);
+                Assert.Equal(new[] { goblin }, game.Battle.character_manager.GetCharacters(game.Ally("琴葉茜"), "敵 単体"));
             }
         }
 

@@ -27,6 +27,9 @@ namespace Prireto.Tests
                 var texture = new Texture(bitmap);
                 GL.Clear(ClearBufferMask.ColorBufferBit);
                 texture.Bind();
+                // The image goes up as it is, row after row.
+                GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureWidth, out int width);
+                Assert.Equal(40, width);
                 GL.Color4(1d, 1d, 1d, 1d);
                 // Centred on the 1280x720 screen: x 620..660 and y 350..370, y upwards.
                 game.P.draw_manager.DrawReact(0, 0, 40, 20);

@@ -275,7 +275,7 @@ namespace GameCommon
 
         /// <summary>
         /// Must be called after all AddPoint calls and before any position lookups. Each call
-        /// appends to point_conect without clearing it, while range_sum is reset.
+        /// measures the curve anew, clearing point_conect and range_sum.
         /// </summary>
         public void Calc()
         {
@@ -291,6 +291,7 @@ namespace GameCommon
             y_spline = new Spline( wy );
 
             int count = points.Count();
+            point_conect.Clear();
             range_sum = 0;
             // Accumulating 0.1 in a double drifts below the last index, so the bound keeps half a
             // step of slack; otherwise one more step would run past the end of the curve.

@@ -13,7 +13,7 @@ namespace Prireto
         public static void SetupControl(
             Control parent, Control control, int x, int y, int w, int h )
         {
-            control.Location = new System.Drawing.Point( 0, 0 );
+            control.Location = new System.Drawing.Point( x, y );
             control.Size = new System.Drawing.Size( w, h );
             parent.Controls.Add( control );
         }

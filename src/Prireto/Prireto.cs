@@ -57,8 +57,8 @@ namespace Prireto
             // Vertex order 1, 4, 2, 3 forms two triangles covering the rectangle as a strip.
             GL.Begin( BeginMode.TriangleStrip );
             GL.TexCoord2( 0,0 ); GL.Vertex3( wx1, wy1, 0.0 );
-            GL.TexCoord2( 0,1 ); GL.Vertex3( wx4, wy4, 0.0f );
-            GL.TexCoord2( 1,0 ); GL.Vertex3( wx2, wy2, 0.0f );
+            GL.TexCoord2( 1,0 ); GL.Vertex3( wx4, wy4, 0.0f );
+            GL.TexCoord2( 0,1 ); GL.Vertex3( wx2, wy2, 0.0f );
             GL.TexCoord2( 1,1 ); GL.Vertex3( wx3, wy3, 0.0f );
             GL.End();
         }
@@ -148,6 +148,10 @@ namespace Prireto
                 g.DrawPath( frame_pen, wgp );
                 g.FillPath( brush, wgp );
             }
+            wgp.Dispose();
+            gp.Dispose();
+            font.Dispose();
+            sf.Dispose();
 
             texture = new Texture( bitmap );
         }

@@ -1,6 +1,7 @@
 /*
  * Starts an executable with its own folder as the working directory. It can then block until the
- * new process's main window is visible, polling every 10 ms through WaitSleep.
+ * new process's main window is visible or the process has exited, polling every 10 ms through
+ * WaitSleep.
  */
 using System;
 using System.Diagnostics;
@@ -26,7 +27,7 @@ namespace Teltelix.Common
             // if window show
             if (is_window_show)
             {
-                while (!IsWindowVisible(process.MainWindowHandle))
+                while (!process.HasExited && !IsWindowVisible(process.MainWindowHandle))
                 {
                     WaitSleep.Do(10);
                 }

@@ -318,9 +318,12 @@ namespace Prireto.Game.Character
 			//YDK効果による処理
 			if (CheckBattleEffects((x) => { if (x is YDK) { return true; } else { return false; } }))
 			{
-				// With YDK alone, damage of 0 or 1 becomes negative, and the subtraction below
-				// then raises HP; only the lower bound of 0 is clamped here.
+				// Damage of 0 or 1 becomes 0, so the subtraction below never raises HP.
 				value -= 2;
+				if (value < 0)
+				{
+					value = 0;
+				}
 			}
 
 			//全体無効状態で被ダメージする場合

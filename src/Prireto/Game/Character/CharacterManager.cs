@@ -122,9 +122,9 @@ namespace Prireto.Game.Character
                             {
                                 Console.WriteLine("b");
                                 // A point outside column 0 is honoured only when column 0 holds no
-                                // opponent at all. Any opponent there, alive or not, sends this to
-                                // the random pick. This means front-column enemies have to go
-                                // first.
+                                // opponent at all and a living one stands on the point. Any
+                                // opponent in column 0, alive or not, sends this to the random
+                                // pick. This means front-column enemies have to go first.
                                 bool left_empty = true;
                                 CharacterBase left_chara = null;
                                 foreach (CharacterBase chara in battle_scene.characters)
@@ -136,7 +136,7 @@ namespace Prireto.Game.Character
                                         left_empty = false;
                                         break;
                                     }
-                                    else if (chara.status.group != standard.status.group && chara.status.square.pos.X == hit_target_point.X && chara.status.square.pos.Y == hit_target_point.Y)
+                                    else if (chara.status.group != standard.status.group && chara.status.square.pos.X == hit_target_point.X && chara.status.square.pos.Y == hit_target_point.Y && chara.status.hp > 0)
                                     {
                                         left_chara = chara;
                                     }

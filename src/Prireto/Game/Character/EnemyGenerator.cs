@@ -170,9 +170,9 @@ namespace Prireto.Game.Character
                     CharacterBase exist_chara = GetEnemyByMapPosition(height, width);
                     if (exist_chara != null)
                     {
-                        // A busy enemy blocks the spawn. The counter is not reset, so it retries
-                        // on the next tick.
-                        if(exist_chara.sequence_lock != null)
+                        // A busy or dying enemy blocks the spawn. The counter is not reset, so it
+                        // retries on the next tick.
+                        if(exist_chara.sequence_lock != null || exist_chara.status.hp == 0)
                         {
                             return;
                         }
