@@ -44,38 +44,36 @@ namespace Prireto.Game.Scene
         {
             int start_x = -141;
             int start_y=0;
-            // Counts from 0 to 200 and wraps; the colour uses epico, which is fixed at 0, so the
-            // counter has no visible effect yet.
+            // Counts from 0 to 200 and wraps; the colour uses color_offset, which is fixed at 0, so
+            // the counter has no visible effect yet.
             color_timer++;
-            int kyoutan = 200;
-            if (color_timer > kyoutan)
+            int color_timer_max = 200;
+            if (color_timer > color_timer_max)
             {
                 color_timer = 0;
             }
-            double epico = 0;
-            double red = 242 / (double)255 + epico;
-            double blue = 142 / (double)255 + epico;
-            double green = 164/ (double)255 + epico;
+            double color_offset = 0;
+            double red = 242 / (double)255 + color_offset;
+            double green = 142 / (double)255 + color_offset;
+            double blue = 164/ (double)255 + color_offset;
 
             // The clamp keeps each channel within 1.0 if an offset is added.
             if (red > 1)
             {
                 red = 1;
             }
-            if (blue > 1)
-            {
-                blue = 1;
-            }
             if (green > 1)
             {
                 green = 1;
             }
+            if (blue > 1)
+            {
+                blue = 1;
+            }
 
             // Unbinds textures so the background rectangle is drawn as flat colour.
             GL.BindTexture(TextureTarget.Texture2D, 0);
-            // Arguments go in the order red, blue, green against Color4's red, green, blue, so
-            // blue's value fills the green channel.
-            GL.Color4(red, blue, green, 1);
+            GL.Color4(red, green, blue, 1);
 
             Prireto.prireto.draw_manager.DrawReact(0, 0, 1280, 720, 0);
 
