@@ -68,7 +68,7 @@ namespace Prireto.Game.Character
         /// </summary>
         public void Draw(int x, int y, string name, string face, string ude_r, string ude_l, string item_r)
         {
-            double head_b = 0;
+            double head_rot = 0;
             double head_x = 0;
             double head_y = 0;
             double ude_r_x = 0;
@@ -136,26 +136,26 @@ namespace Prireto.Game.Character
                     break;
             }
             // These defaults apply to any face value not listed below.
-            string eye_sprite = "口 2";
-            string mouse_sprite = "目 1";
+            string mouth_sprite = "口 2";
+            string eye_sprite = "目 1";
             string mayu_sprite = "まゆ 1";
             switch (face)
             {
                 case "待機中":
-                    eye_sprite = "口 4";
-                    mouse_sprite = "目 1";
+                    mouth_sprite = "口 4";
+                    eye_sprite = "目 1";
                     mayu_sprite = "まゆ 2";
                     break;
                 case "入力待ち":
-                    eye_sprite = "口 2";
-                    mouse_sprite = "目 1";
+                    mouth_sprite = "口 2";
+                    eye_sprite = "目 1";
                     mayu_sprite = "まゆ 1";
                     break;
                 case "詠唱中":
-                    eye_sprite = "口 1";
-                    mouse_sprite = "目 2";
+                    mouth_sprite = "口 1";
+                    eye_sprite = "目 2";
                     mayu_sprite = "まゆ 2";
-                    // Reads counter without advancing it. With counter at 30 or more, the face
+                    // Reads counter without advancing it. With counter at 30 or more, the mouth
                     // layer is scaled to 90% and shifted up and left.
                     if (counter / 30 > 0)
                     {
@@ -165,13 +165,13 @@ namespace Prireto.Game.Character
                     }
                     break;
                 case "攻撃":
-                    eye_sprite = "口 1";
-                    mouse_sprite = "目 1";
+                    mouth_sprite = "口 1";
+                    eye_sprite = "目 1";
                     mayu_sprite = "まゆ 1";
                     break;
                 case "ダメージ":
-                    eye_sprite = "口 1";
-                    mouse_sprite = "目 3";
+                    mouth_sprite = "口 1";
+                    eye_sprite = "目 3";
                     mayu_sprite = "まゆ 3";
                     break;
                 // Needs no face parts; the single pose sprite below replaces the whole body.
@@ -189,7 +189,7 @@ namespace Prireto.Game.Character
                 // Draw order is back to front. Legs, back of the head, the held item and the right
                 // arm go behind the body, then the left arm, head and face parts in front.
                 this.DrawTexture(textures[$"足 {name}"], x + ashi_x, y + ashi_y, 300, 300, ashi_rot);
-                this.DrawTexture(textures[$"頭B {name}"], x + head_x, y + head_y, 300, 300, head_b);
+                this.DrawTexture(textures[$"頭B {name}"], x + head_x, y + head_y, 300, 300, head_rot);
                 // An empty item_r means nothing is held and the item layer is skipped.
                 if (item_r != "")
                 {
@@ -198,12 +198,12 @@ namespace Prireto.Game.Character
                 this.DrawTexture(textures[$"腕/右 {name}"], x + ude_r_x, y + ude_r_y, 300, 300, ude_r_rot);
                 this.DrawTexture(textures[$"体 {name}"], x + body_x, y + body_y, 300, 300, body_rot);
                 this.DrawTexture(textures[$"腕/左 {name}"], x + ude_l_x, y + ude_l_y, 300, 300, ude_l_rot);
-                this.DrawTexture(textures[$"頭A {name}"], x + head_x, y + head_y, 300, 300, head_b);
-                // Only this face layer is scaled, so the smaller face stays anchored at the head
+                this.DrawTexture(textures[$"頭A {name}"], x + head_x, y + head_y, 300, 300, head_rot);
+                // Only the mouth layer is scaled, so the smaller mouth stays anchored at the head
                 // offset plus face_pos.
-                this.DrawTexture(textures[eye_sprite], x + head_x + face_pos_x, y + head_y + face_pos_y, 300 * face_scale, 300 * face_scale, head_b);
-                this.DrawTexture(textures[mouse_sprite], x + head_x, y + head_y, 300, 300, head_b);
-                this.DrawTexture(textures[mayu_sprite], x + head_x, y + head_y, 300, 300, head_b);
+                this.DrawTexture(textures[mouth_sprite], x + head_x + face_pos_x, y + head_y + face_pos_y, 300 * face_scale, 300 * face_scale, head_rot);
+                this.DrawTexture(textures[eye_sprite], x + head_x, y + head_y, 300, 300, head_rot);
+                this.DrawTexture(textures[mayu_sprite], x + head_x, y + head_y, 300, 300, head_rot);
             }
         }
 
