@@ -83,7 +83,7 @@ namespace Prireto.Tests
                 game.Command("ターゲット 1 2");
                 game.Command("ターゲット 琴葉葵");
                 Assert.Equal(new Point(1, 2), game.Battle.battle_stage.GetEnemyTargetPoint());
-                Assert.Same(game.Ally("琴葉葵"), game.Battle.battle_stage.GetFriendTargetPoint());
+                Assert.Same(game.Ally("琴葉葵"), game.Battle.battle_stage.GetFriendTarget());
                 game.Frames(1);
 
                 game.Act("琴葉葵", "魔法 ASMR");

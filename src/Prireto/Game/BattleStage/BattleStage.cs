@@ -160,7 +160,7 @@ namespace Prireto.Game.BattleStage
                     break;
             }
         }
-        public CharacterBase GetFriendTargetPoint()
+        public CharacterBase GetFriendTarget()
         {
             return friend_target;
         }

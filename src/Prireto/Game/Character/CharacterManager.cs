@@ -77,7 +77,7 @@ namespace Prireto.Game.Character
                         {
                             hit_target_point = battle_scene.battle_stage.GetEnemyTargetPoint();
                         }
-                        bool unknow_target = false;
+                        bool is_known_target = false;
                         Console.WriteLine($"{standard.status.group} ({hit_target_point.X},{hit_target_point.Y})");
                         if (hit_target_point.X >= 0)
                         {
@@ -87,7 +87,7 @@ namespace Prireto.Game.Character
                             if (hit_target_point.X == 0)
                             {
                                 Console.WriteLine("a");
-                                unknow_target = true;
+                                is_known_target = true;
                                 CharacterBase character = null;
                                 foreach (CharacterBase chara in battle_scene.characters)
                                 {
@@ -110,12 +110,12 @@ namespace Prireto.Game.Character
                                 if (character != null)
                                 {
                                     rtn.Add(character);
-                                    unknow_target = true;
+                                    is_known_target = true;
                                 }
                                 else
                                 {
                                     // An empty or dead square falls back to the random pick below.
-                                    unknow_target = false;
+                                    is_known_target = false;
                                 }
                             }
                             else
@@ -144,15 +144,15 @@ namespace Prireto.Game.Character
                                 if (left_empty && left_chara != null)
                                 {
                                     rtn.Add(left_chara);
-                                    unknow_target = true;
+                                    is_known_target = true;
                                 }
                                 else
                                 {
-                                    unknow_target = false;
+                                    is_known_target = false;
                                 }
                             }
                         }
-                        if (unknow_target == false)
+                        if (is_known_target == false)
                         {
                             foreach (CharacterBase character in battle_scene.characters)
                             {
@@ -219,14 +219,14 @@ namespace Prireto.Game.Character
                         {
                             hit_target_point = battle_scene.battle_stage.GetEnemyTargetPoint();
                         }
-                        bool unknow_target = false;
+                        bool is_known_target = false;
                         Console.WriteLine($"{standard.status.group} ({hit_target_point.X},{hit_target_point.Y})");
                         // Unlike the case above, this also accepts points in column 0 and beyond
                         // without checking the front column.
                         if (hit_target_point.X >= 0)
                         {
                             Console.WriteLine("a");
-                            unknow_target = true;
+                            is_known_target = true;
                             CharacterBase character = null;
                             foreach (CharacterBase chara in battle_scene.characters)
                             {
@@ -247,14 +247,14 @@ namespace Prireto.Game.Character
                             if (character != null)
                             {
                                 rtn.Add(character);
-                                unknow_target = true;
+                                is_known_target = true;
                             }
                             else
                             {
-                                unknow_target = false;
+                                is_known_target = false;
                             }
                         }
-                        if (unknow_target == false)
+                        if (is_known_target == false)
                         {
                             foreach (CharacterBase character in battle_scene.characters)
                             {
@@ -305,12 +305,11 @@ namespace Prireto.Game.Character
                     }
                 case "味方 単体":
                     {
-                        // The stage returns a character, not a point. It is used only when
-                        // standard is on the player side.
-                        CharacterBase hit_target_point = battle_scene.battle_stage.GetFriendTargetPoint();
-                        if (hit_target_point != null && standard.status.group == "味方")
+                        // The stage's ally target is used only when standard is on the player side.
+                        CharacterBase hit_target = battle_scene.battle_stage.GetFriendTarget();
+                        if (hit_target != null && standard.status.group == "味方")
                         {
-                            rtn.Add(hit_target_point);
+                            rtn.Add(hit_target);
                         }
                         else
                         {
