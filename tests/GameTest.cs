@@ -88,7 +88,7 @@ namespace Prireto.Tests
         public void HoldSpawns()
         {
             var generator = Battle.enemy_generator;
-            generator.GetType().GetField("AddCounter_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(generator, int.MinValue / 2);
+            generator.GetType().GetField("add_counter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(generator, int.MinValue / 2);
         }
 
         public CharacterBase Ally(string name) => Battle.character_manager.player_characters[name];

@@ -29,16 +29,16 @@ namespace Prireto.Game.Character
         protected BattleScene battle_scene;
         private List<BurstGenerate> burst_generates = new List<BurstGenerate>();
         /// <summary>
-        /// Ticks between single spawns. Update fires when AddCounter_ exceeds it, so on the 1201st
+        /// Ticks between single spawns. Update fires when add_counter exceeds it, so on the 1201st
         /// tick after a reset.
         /// </summary>
-        private readonly int AddCounter = 1200;
+        private readonly int ADD_COUNTER_MAX = 1200;
         /// <summary>
         /// Rises by one each time the pattern list wraps, and chooses which enemy levels a wave
         /// uses.
         /// </summary>
         private int burst_generate_rank;
-        private int AddCounter_ = 0;
+        private int add_counter = 0;
         private int burst_generate_counter;
 
         public EnemyGenerator(BattleScene battle_scene)
@@ -70,7 +70,7 @@ namespace Prireto.Game.Character
             }
         }
 
-        private void GanerateEx(string key, int x, int y)
+        private void GenerateEx(string key, int x, int y)
         {
             switch (key)
             {
@@ -103,7 +103,7 @@ namespace Prireto.Game.Character
         public void Update()
         {
             List<CharacterBase> remove_character_list = new List<CharacterBase>();
-            List<TimeSequenceActionChain> remove_chian_list = new List<TimeSequenceActionChain>();
+            List<TimeSequenceActionChain> remove_chain_list = new List<TimeSequenceActionChain>();
             foreach (CharacterBase character in battle_scene.characters)
             {
                 if (character.status.group == "敵")
@@ -123,7 +123,7 @@ namespace Prireto.Game.Character
                             {
                                 if (chain.character == character)
                                 {
-                                    remove_chian_list.Add(chain);
+                                    remove_chain_list.Add(chain);
                                 }
                             }
                         }
@@ -144,12 +144,12 @@ namespace Prireto.Game.Character
                 }
             }
             // Chains are disposed before being removed from the manager.
-            foreach (TimeSequenceActionChain chain in remove_chian_list)
+            foreach (TimeSequenceActionChain chain in remove_chain_list)
             {
                 chain.Dispose();
                 battle_scene.time_sequence_manager.action_chains.Remove(chain);
             }
-            AddCounter_++;
+            add_counter++;
             // Dying enemies still count until removed, so the next wave waits for their countdown.
             // A cleared wave gives 100 points plus 10 per spawned enemy, and restarts the
             // single-spawn timer.
@@ -157,17 +157,16 @@ namespace Prireto.Game.Character
             {
                 battle_scene.AddScore(100);
                 this.Burst(true);
-                AddCounter_ = 0;
+                add_counter = 0;
             }
-            if (AddCounter_ > AddCounter)
+            if (add_counter > ADD_COUNTER_MAX)
             {
-                // height is 0..1 and width is 0..2. They are passed as x and y, so they cover the
-                // front two columns and three rows.
-                int height = prireto.random.Next(2);
-                int width = prireto.random.Next(3);
+                // x is 0..1 and y is 0..2, so they cover the front two columns and three rows.
+                int x = prireto.random.Next(2);
+                int y = prireto.random.Next(3);
                 lock (prireto.game_app.draw_lock)
                 {
-                    CharacterBase exist_chara = GetEnemyByMapPosition(height, width);
+                    CharacterBase exist_chara = GetEnemyByMapPosition(x, y);
                     if (exist_chara != null)
                     {
                         // A busy or dying enemy blocks the spawn. The counter is not reset, so it
@@ -181,36 +180,36 @@ namespace Prireto.Game.Character
                         if (exist_chara is GobrinLv1)
                         {
                             RemoveEnemy(exist_chara);
-                            this.GanerateEx("ゴブリンLv2", height, width);
+                            this.GenerateEx("ゴブリンLv2", x, y);
                         }
                         else if (exist_chara is GobrinLv2)
                         {
                             RemoveEnemy(exist_chara);
-                            this.GanerateEx("ゴブリンLv3", height, width);
+                            this.GenerateEx("ゴブリンLv3", x, y);
                         }
                         else if (exist_chara is KinokoLv1)
                         {
                             RemoveEnemy(exist_chara);
-                            this.GanerateEx("キノコLv2", height, width);
+                            this.GenerateEx("キノコLv2", x, y);
                         }
                         else if (exist_chara is KinokoLv2)
                         {
                             RemoveEnemy(exist_chara);
-                            this.GanerateEx("キノコLv3", height, width);
+                            this.GenerateEx("キノコLv3", x, y);
                         }
-                        AddCounter_ = 0;
+                        add_counter = 0;
                         return;
                     }
                     // 60 of 100 rolls spawn a goblin, the rest a mushroom.
                     if (prireto.random.Next(100) < 60)
                     {
-                        this.GanerateEx("ゴブリンLv1", height, width);
+                        this.GenerateEx("ゴブリンLv1", x, y);
                     }
                     else
                     {
-                        this.GanerateEx("キノコLv1", height, width);
+                        this.GenerateEx("キノコLv1", x, y);
                     }
-                    AddCounter_ = 0;
+                    add_counter = 0;
                 }
             }
         }
@@ -221,15 +220,15 @@ namespace Prireto.Game.Character
         /// </summary>
         private void RemoveEnemy(CharacterBase c)
         {
-            List<TimeSequenceActionChain> remove_chian_list = new List<TimeSequenceActionChain>();
+            List<TimeSequenceActionChain> remove_chain_list = new List<TimeSequenceActionChain>();
             foreach (TimeSequenceActionChain chain in battle_scene.time_sequence_manager.action_chains)
             {
                 if (chain.character == c)
                 {
-                    remove_chian_list.Add(chain);
+                    remove_chain_list.Add(chain);
                 }
             }
-            foreach (TimeSequenceActionChain chain in remove_chian_list)
+            foreach (TimeSequenceActionChain chain in remove_chain_list)
             {
                 battle_scene.time_sequence_manager.action_chains.Remove(chain);
             }
@@ -328,22 +327,22 @@ namespace Prireto.Game.Character
                         enemy_type2 = "キノコLv3";
                         break;
                 }
-                for (int width = 0; width < 6; width++)
+                for (int slot = 0; slot < 6; slot++)
                 {
                     // Even slots land in column 1 and odd slots in column 0. Slot 3, for example,
                     // gives x 0 and y 1.
-                    int x = (1 - (width % 2));
-                    int y = width / 2;
-                    if (burst_generate.set[width] != 0)
+                    int x = (1 - (slot % 2));
+                    int y = slot / 2;
+                    if (burst_generate.set[slot] != 0)
                     {
                         // Column 0 always gets type 1 (goblins) and column 1 type 2 (mushrooms).
                         if (x == 0)
                         {
-                            GanerateEx(enemy_type1, x, y);
+                            GenerateEx(enemy_type1, x, y);
                         }
                         else
                         {
-                            GanerateEx(enemy_type2, x, y);
+                            GenerateEx(enemy_type2, x, y);
                         }
                         if (score_add)
                         {
