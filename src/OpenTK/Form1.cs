@@ -1,7 +1,7 @@
 /*
  * Main window that creates the game when it loads and shuts it down when it closes. Form1_Load
  * builds a 1280-by-720 GameBase on this form and the Prireto object around it, then fixes the
- * client size and border. FormClosed calls prireto.Disopse.
+ * client size and border. FormClosed calls prireto.Dispose.
  */
 using Prireto;
 using Prireto.Game;
@@ -45,7 +45,7 @@ namespace OpenTK
 
         void Form1_FormClosed(object sender, FormClosedEventArgs e)
         {
-            prireto.Disopse();
+            prireto.Dispose();
         }
 
         private void Gl_control_Resize(object sender, EventArgs e)
@@ -57,7 +57,7 @@ namespace OpenTK
         /// Control.Invoke runs _close on the window's own thread and blocks until it returns, which
         /// is how other threads close the form.
         /// </summary>
-        public void CloseByOthreThread()
+        public void CloseByOtherThread()
         {
             this.Invoke(new CloseMessage(_close));
         }

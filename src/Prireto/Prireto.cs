@@ -327,7 +327,7 @@ namespace Prireto
             this.game_base.main_loop_action = new Action( game_app.Update );
         }
 
-        public void Disopse()
+        public void Dispose()
         {
             draw_human.Dispose();
             game_app.Dispose();

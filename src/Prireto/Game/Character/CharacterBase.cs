@@ -373,7 +373,7 @@ namespace Prireto.Game.Character
 		}
 
 		//ダメージによるオフセット取得
-		public void GetOffestByEffect(out double x, out double y)
+		public void GetOffsetByEffect(out double x, out double y)
 		{
 			x = 0;
 			y = 0;

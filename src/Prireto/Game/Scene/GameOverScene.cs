@@ -50,7 +50,7 @@ namespace Prireto.Game.Scene
             }
             if (is_call_game_end)
             {
-                ((OpenTK.Form1)Prireto.prireto.game_base.form).CloseByOthreThread();
+                ((OpenTK.Form1)Prireto.prireto.game_base.form).CloseByOtherThread();
                 is_call_game_end = false;
             }
 

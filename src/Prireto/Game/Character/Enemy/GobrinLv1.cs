@@ -35,7 +35,7 @@ namespace Prireto.Game.Character.Enemy
 
             double effect_x;
             double effect_y;
-            GetOffestByEffect(out effect_x, out effect_y);
+            GetOffsetByEffect(out effect_x, out effect_y);
 
             texture.Bind();
             GL.Color4(1d, 1d, 1d, 1d);

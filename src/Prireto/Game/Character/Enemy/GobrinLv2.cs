@@ -39,7 +39,7 @@ namespace Prireto.Game.Character.Enemy
 
             double effect_x;
             double effect_y;
-            GetOffestByEffect(out effect_x, out effect_y);
+            GetOffsetByEffect(out effect_x, out effect_y);
 
             texture.Bind();
             // Resets the current OpenGL colour to opaque white so that a tint left by earlier

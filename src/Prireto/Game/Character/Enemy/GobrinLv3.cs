@@ -33,7 +33,7 @@ namespace Prireto.Game.Character.Enemy
             // Offsets the sprite vertically for the drop-in entrance animation.
             my += drop_in.GetOffsetY();
             double ox, oy;
-            GetOffestByEffect(out ox, out oy);
+            GetOffsetByEffect(out ox, out oy);
             this.texture.Bind();
             GL.Color4(1.0, 1.0, 1.0, 1.0);
             Prireto.prireto.draw_manager.DrawReact(mx + ox, my + oy, 300, 300, 0);

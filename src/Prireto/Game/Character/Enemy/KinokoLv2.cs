@@ -43,7 +43,7 @@ namespace Prireto.Game.Character.Enemy
             y += drop_in.GetOffsetY();
 
             double efx, efy;
-            GetOffestByEffect(out efx, out efy);
+            GetOffsetByEffect(out efx, out efy);
 
             texture.Bind();
             GL.Color4(1d, 1d, 1d, 1d);

@@ -46,29 +46,29 @@ namespace Prireto.Game.Character.Player
             // offset coming from battle effects.
             int x = status.square.rect.X;
             int y = status.square.rect.Y + 50;
-            double effect_offest_x, effect_offest_y;
-            GetOffestByEffect(out effect_offest_x, out effect_offest_y);
+            double effect_offset_x, effect_offset_y;
+            GetOffsetByEffect(out effect_offset_x, out effect_offset_y);
             //攻撃中
             if (status.sub_mode_atack_timer > 0)
             {
-                Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "攻撃", "up move", "", "杖");
+                Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "攻撃", "up move", "", "杖");
             }
             else
             {
                 //ダメージを受けている
                 if (status.sub_mode_damage_timer > 0)
                 {
-                    Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "ダメージ", "down", "", "");
+                    Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "ダメージ", "down", "", "");
                 }
                 else
                 {
                     switch (status.main_mode)
                     {
                         case "戦闘不能":
-                            Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "戦闘不能", "", "", "");
+                            Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "戦闘不能", "", "", "");
                             break;
                         case "入力待ち":
-                            Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "入力待ち", "down move", "", "");
+                            Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "入力待ち", "down move", "", "");
                             break;
 
                         case "行動前待機":
@@ -77,22 +77,22 @@ namespace Prireto.Game.Character.Player
                             // pose.
                             if (sub_mode == "詠唱中")
                             {
-                                Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "詠唱中", "", "", "");
+                                Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "詠唱中", "", "", "");
                             }
                             else
                             {
-                                Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "待機中", "", "", "");
+                                Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "待機中", "", "", "");
                             }
                             break;
 
                         case "行動後待機":
-                            Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "待機中", "down", "", "");
+                            Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "待機中", "down", "", "");
                             break;
 
                         // Any main_mode not listed here falls back to the input pose with no
                         // motion.
                         default:
-                            Prireto.prireto.draw_human.Draw(x + (int)effect_offest_x, y + (int)effect_offest_y, "琴葉茜", "入力待ち", "", "", "");
+                            Prireto.prireto.draw_human.Draw(x + (int)effect_offset_x, y + (int)effect_offset_y, "琴葉茜", "入力待ち", "", "", "");
                             break;
                     }
 

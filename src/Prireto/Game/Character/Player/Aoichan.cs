@@ -29,7 +29,7 @@ namespace Prireto.Game.Character.Player
             int mx = status.square.rect.X;
             int my = status.square.rect.Y + 50;
             double ox,oy;
-            GetOffestByEffect(out ox, out oy);
+            GetOffsetByEffect(out ox, out oy);
             // The attack and damage timers override the main-mode pose, with attack checked first
             // so a hit taken mid-swing still shows the attack pose.
             if (status.sub_mode_atack_timer > 0)

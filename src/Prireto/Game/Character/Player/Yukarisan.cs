@@ -32,7 +32,7 @@ namespace Prireto.Game.Character.Player
             int mx = status.square.rect.X;
             int my = status.square.rect.Y + 50;
             double ox, oy;
-            GetOffestByEffect(out ox, out oy);
+            GetOffsetByEffect(out ox, out oy);
 
 
             if (status.sub_mode_atack_timer > 0)
