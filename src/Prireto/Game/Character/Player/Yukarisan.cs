@@ -65,15 +65,15 @@ namespace Prireto.Game.Character.Player
                 if (action == "攻撃")
                 {
                     int damage = 15;
-                    string pos = "敵 単体";
-                    int timing1 = 30;
-                    int timing2 = 40;
+                    string target_type = "敵 単体";
+                    int before_timing = 30;
+                    int after_timing = 40;
                     if (DEBUG)
                     {
                         damage = 999;
-                        pos = "敵 全体";
-                        timing1 = 10;
-                        timing2 = 10;
+                        target_type = "敵 全体";
+                        before_timing = 10;
+                        after_timing = 10;
                     }
 
                     double rate = 1;
@@ -104,7 +104,7 @@ namespace Prireto.Game.Character.Player
                     //行動チェイン
                     TimeSequenceActionChain tsac_control = new TimeSequenceActionChain();
                     tsac_control.character = this;
-                    tsac_control.actions.Add(new TimeSequenceAction_ActionBefore(this, timing1, () =>
+                    tsac_control.actions.Add(new TimeSequenceAction_ActionBefore(this, before_timing, () =>
                     {
                         switch (Prireto.prireto.random.Next(0, 3))
                         {
@@ -113,8 +113,8 @@ namespace Prireto.Game.Character.Player
                             case 2: new Sound("data/sound/結月ゆかり/私の出番ですね.wav", 1, 0, false); break;
                         }
                     }));
-                    tsac_control.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, pos, tsac_atack));
-                    tsac_control.actions.Add(new TimeSequenceAction_ActionAfter(this, timing2));
+                    tsac_control.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, target_type, tsac_atack));
+                    tsac_control.actions.Add(new TimeSequenceAction_ActionAfter(this, after_timing));
                     battle_scene.time_sequence_manager.action_chains.Add(tsac_control); 
                     return;
                 }
@@ -135,12 +135,12 @@ namespace Prireto.Game.Character.Player
                     if (menu == "パーフェクトウォール")
                     {
                         //効果チェイン付与アクション
-                        TimeSequenceActionChain tsac_atack_set_ydk = new TimeSequenceActionChain();
-                        tsac_atack_set_ydk.character = this;
-                        tsac_atack_set_ydk.actions.Add(new TimeSequenceAction_Action(() => { new Sound("data/sound/結月ゆかり/パーフェクトウォール.wav", 1.5, 0, false); }));
-                        tsac_atack_set_ydk.actions.Add(new TimeSequenceAction_OwnerAction((character) => { character.status.sub_mode_atack_timer = 100; }));
-                        tsac_atack_set_ydk.actions.Add(new TimeSequenceAction_Waite(30));
-                        tsac_atack_set_ydk.actions.Add(new TimeSequenceAction_TargetAction(delegate (List<CharacterBase> characters)
+                        TimeSequenceActionChain tsac_atack_set_kanzen_damage_mukou = new TimeSequenceActionChain();
+                        tsac_atack_set_kanzen_damage_mukou.character = this;
+                        tsac_atack_set_kanzen_damage_mukou.actions.Add(new TimeSequenceAction_Action(() => { new Sound("data/sound/結月ゆかり/パーフェクトウォール.wav", 1.5, 0, false); }));
+                        tsac_atack_set_kanzen_damage_mukou.actions.Add(new TimeSequenceAction_OwnerAction((character) => { character.status.sub_mode_atack_timer = 100; }));
+                        tsac_atack_set_kanzen_damage_mukou.actions.Add(new TimeSequenceAction_Waite(30));
+                        tsac_atack_set_kanzen_damage_mukou.actions.Add(new TimeSequenceAction_TargetAction(delegate (List<CharacterBase> characters)
                         {
                             foreach (CharacterBase character in characters)
                             {
@@ -160,7 +160,7 @@ namespace Prireto.Game.Character.Player
                         }));
                         // Targets the whole party, and each target gets its own effect instance
                         // bound to it.
-                        tsac_control.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "味方 全体", tsac_atack_set_ydk));
+                        tsac_control.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "味方 全体", tsac_atack_set_kanzen_damage_mukou));
                         // The long after-action wait of 120 keeps this character out of the queue
                         // longer than after an attack.
                         tsac_control.actions.Add(new TimeSequenceAction_ActionAfter(this, 120));
