@@ -226,22 +226,22 @@ namespace Prireto.Game.Character.Player
                                     // during the 250-tick cast does not change the amount.
                                     int damage = GetDamageAtachBattleEffect(999, false);
                                     int healing = 80;
-                                    double weapon_xp = 1;
+                                    double healing_rate = 1;
                                     //OTL状態なら回復量減少
                                     if (CheckBattleEffects(bf => bf is OTL))
                                     {
-                                        weapon_xp -= 0.15;
+                                        healing_rate -= 0.15;
                                     }
                                     //YDK状態なら回復量増加
                                     if (CheckBattleEffects(bf => bf is YDK))
                                     {
-                                        weapon_xp += 0.15;
+                                        healing_rate += 0.15;
                                     }
                                     // The multiplier is applied once and the result is truncated
                                     // toward zero. With OTL alone, 80 * 0.85 = 68; with YDK alone,
                                     // 80 * 1.15 = 92; with both, the two changes cancel and the
                                     // heal stays 80.
-                                    healing = (int)(healing * weapon_xp);
+                                    healing = (int)(healing * healing_rate);
                                     TimeSequenceActionChain action_chain_atack_damage = new TimeSequenceActionChain();
                                     action_chain_atack_damage.character = this;
                                     action_chain_atack_damage.actions.Add(new TimeSequenceAction_Action(() =>
@@ -325,17 +325,17 @@ namespace Prireto.Game.Character.Player
                                             character?.EffectDamage(damage);
                                         }
                                     }));
-                                    TimeSequenceActionChain time_sequence_action_chain_2 = new TimeSequenceActionChain();
-                                    time_sequence_action_chain_2.character = this;
-                                    time_sequence_action_chain_2.actions.Add(new TimeSequenceAction_ActionBefore(this, 100, () =>
+                                    TimeSequenceActionChain time_sequence_action_chain = new TimeSequenceActionChain();
+                                    time_sequence_action_chain.character = this;
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionBefore(this, 100, () =>
                                     {
                                         sub_mode = "詠唱中";
                                         new Sound("data/sound/琴葉茜/いくで.wav");
                                         new Sound("data/sound/琴葉茜/パンジャンドラム_詠唱.wav", 1, 1000);
                                     }));
-                                    time_sequence_action_chain_2.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "敵 全体", action_chain_atack_damage));
-                                    time_sequence_action_chain_2.actions.Add(new TimeSequenceAction_ActionAfter(this, 60));
-                                    battle_scene.time_sequence_manager.action_chains.Add(time_sequence_action_chain_2);
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "敵 全体", action_chain_atack_damage));
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionAfter(this, 60));
+                                    battle_scene.time_sequence_manager.action_chains.Add(time_sequence_action_chain);
                                 }
                                 break;
 
@@ -377,17 +377,17 @@ namespace Prireto.Game.Character.Player
                                             character.battle_effects.Add(new OTL(this));
                                         }
                                     }));
-                                    TimeSequenceActionChain time_sequence_action_chain_3 = new TimeSequenceActionChain();
-                                    time_sequence_action_chain_3.character = this;
-                                    time_sequence_action_chain_3.actions.Add(new TimeSequenceAction_ActionBefore(this, 120, () =>
+                                    TimeSequenceActionChain time_sequence_action_chain = new TimeSequenceActionChain();
+                                    time_sequence_action_chain.character = this;
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionBefore(this, 120, () =>
                                     {
                                         sub_mode = "詠唱中";
                                         new Sound("data/sound/琴葉茜/いくで.wav");
                                         new Sound("data/sound/琴葉茜/ナイトメア_詠唱.wav", 1, 1000);
                                     }));
-                                    time_sequence_action_chain_3.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "敵 全体", action_chain_atack_damage));
-                                    time_sequence_action_chain_3.actions.Add(new TimeSequenceAction_ActionAfter(this, 60));
-                                    battle_scene.time_sequence_manager.action_chains.Add(time_sequence_action_chain_3);
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionDamage(battle_scene, this, "敵 全体", action_chain_atack_damage));
+                                    time_sequence_action_chain.actions.Add(new TimeSequenceAction_ActionAfter(this, 60));
+                                    battle_scene.time_sequence_manager.action_chains.Add(time_sequence_action_chain);
                                 }
                                 break;
 
@@ -395,16 +395,6 @@ namespace Prireto.Game.Character.Player
                             case "デスマーチ":
                                 {
 
-                                    int fineffect_turn = 3;
-                                    double weapon_xp = 1;
-                                    if (CheckBattleEffects(bf => bf is OTL))
-                                    {
-                                        weapon_xp -= 0.15;
-                                    }
-                                    if (CheckBattleEffects(bf => bf is YDK))
-                                    {
-                                        weapon_xp += 0.15;
-                                    }
                                     TimeSequenceActionChain action_chain_atack_damage = new TimeSequenceActionChain();
                                     action_chain_atack_damage.character = this;
                                     action_chain_atack_damage.actions.Add(new TimeSequenceAction_Action(() =>
