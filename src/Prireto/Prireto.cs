@@ -103,7 +103,7 @@ namespace Prireto
 
             // Converts the font's pixel line height to em size so GraphicsPath.AddString draws at
             // the same visual size as the Font.
-            float edge = (float)font.Height * (float)font.FontFamily.GetEmHeight( font.Style ) / (float)font.FontFamily.GetLineSpacing( font.Style );
+            float edge = (float)font.Height * font.FontFamily.GetEmHeight( font.Style ) / font.FontFamily.GetLineSpacing( font.Style );
             PointF dp = new PointF( 0, 0 );
 
             GraphicsPath gp = new GraphicsPath();

@@ -74,24 +74,18 @@ namespace Prireto.Game.BattleStage
             // other point must name a real "敵" square, or GetSquare throws.
             if (enemy_target_pos.X >= 0)
             {
-                var x = enemy_target_pos.X;
-                var y = enemy_target_pos.Y;
-                var s = GetSquare("敵", x, y);
+                var s = GetSquare("敵", enemy_target_pos.X, enemy_target_pos.Y);
                 Prireto.prireto.game_app.textures.cursor_texture.Bind();
                 GL.Color4(1d, 1d, 1d, 1d);
-                var siz = SQUARE_SIZE;
-                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, siz, siz, 0);
+                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
                 
             }
             if (friend_target != null)
             {
-                var x = friend_target.status.square.pos.X;
-                var y = friend_target.status.square.pos.Y;
                 var s = friend_target.status.square;
                 Prireto.prireto.game_app.textures.cursor_texture.Bind();
                 GL.Color4(1d, 1d, 1d, 1d);
-                var siz = SQUARE_SIZE;
-                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, siz, siz, 0);
+                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
             }
         }
 

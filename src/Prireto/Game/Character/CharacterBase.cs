@@ -382,7 +382,7 @@ namespace Prireto.Game.Character
 			if (status.sub_mode_damage_timer >= 0)
 			{
 				//タイマーが基準放つほどオフセット幅を小さくする
-				x = (Prireto.prireto.random.NextDouble() * 30 - 15) * ((double)status.sub_mode_damage_timer / (double)DAMAGE_TIMER_MAX);
+				x = (Prireto.prireto.random.NextDouble() * 30 - 15) * ((double)status.sub_mode_damage_timer / DAMAGE_TIMER_MAX);
 			}
 
 			//行動の為の一歩前移動中のみの場合

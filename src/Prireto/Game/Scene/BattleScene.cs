@@ -112,15 +112,15 @@ namespace Prireto.Game.Scene
                         //追加の効果音
                         if (chara is Character.Player.Akanechan)
                         {
-                            Sound sound = new Sound("data/sound/琴葉茜/あーあーあーあーあー.wav", 1);
+                            new Sound("data/sound/琴葉茜/あーあーあーあーあー.wav", 1);
                         }
                         else if (chara is Character.Player.Aoichan)
                         {
-                            Sound sound = new Sound("data/sound/琴葉葵/あーあーあーあーあー.wav", 1);
+                            new Sound("data/sound/琴葉葵/あーあーあーあーあー.wav", 1);
                         }
                         else if (chara is Character.Player.Yukarisan)
                         {
-                            Sound sound = new Sound("data/sound/結月ゆかり/あーあーあーあーあー.wav", 1);
+                            new Sound("data/sound/結月ゆかり/あーあーあーあーあー.wav", 1);
                         }
                     }
                     // Brings an ally back to input-waiting when its hp rises above zero again.
@@ -178,8 +178,7 @@ namespace Prireto.Game.Scene
             // The count is fixed at three, matching the three allies created in the constructor.
             if (member_limitless_count == 3)
             {
-                var scene = new Scene.GameOverScene(score);
-                Prireto.prireto.game_app.scene_manager.NextScene(scene);
+                Prireto.prireto.game_app.scene_manager.NextScene(new Scene.GameOverScene(score));
             }
 
             {
@@ -287,7 +286,7 @@ namespace Prireto.Game.Scene
         /// </summary>
         public static void Action(string character_name, string command)
         {
-            if (!(Prireto.prireto.game_app.scene_manager.GetTargetScene() as BattleScene is BattleScene scene))
+            if (!(Prireto.prireto.game_app.scene_manager.GetTargetScene() is BattleScene scene))
             {
                 return;
             }

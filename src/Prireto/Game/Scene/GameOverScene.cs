@@ -45,8 +45,7 @@ namespace Prireto.Game.Scene
             // clears the flags again.
             if (is_call_restart)
             {
-                var scene = new BattleScene();
-                Prireto.prireto.game_app.scene_manager.NextScene(scene);
+                Prireto.prireto.game_app.scene_manager.NextScene(new BattleScene());
             }
             if (is_call_game_end)
             {
@@ -82,9 +81,8 @@ namespace Prireto.Game.Scene
                     if (append_char == '\n')
                     {
                         message_text_now_line = "";
-                        DrawString newDrawString = new DrawString("", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
-                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0));
-                        draw_strings.Add(newDrawString);
+                        draw_strings.Add(new DrawString("", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
+                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0)));
                     }
                     else
                     {
@@ -95,9 +93,8 @@ namespace Prireto.Game.Scene
                             // line always shows the text typed so far.
                             draw_strings.RemoveAt(draw_strings.Count() - 1);
                         }
-                        DrawString newDrawString = new DrawString(message_text_now_line, Prireto.prireto.game_app.font_family, FontStyle.Bold, 15f,
-                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0));
-                        draw_strings.Add(newDrawString);
+                        draw_strings.Add(new DrawString(message_text_now_line, Prireto.prireto.game_app.font_family, FontStyle.Bold, 15f,
+                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0)));
                     }
 
 

@@ -36,8 +36,7 @@ namespace Prireto.Game.Scene
             // act again.
             if (is_call_start)
             {
-                var scene = new Scene.BattleScene();
-                Prireto.prireto.game_app.scene_manager.NextScene(scene);
+                Prireto.prireto.game_app.scene_manager.NextScene(new Scene.BattleScene());
             }
         }
         public override void Draw()
@@ -98,9 +97,8 @@ namespace Prireto.Game.Scene
                     if (append_char == '\n')
                     {
                         message_text_now_line = "";
-                        DrawString newDrawString = new DrawString($@"", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
-            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0));
-                        draw_strings.Add(newDrawString);
+                        draw_strings.Add(new DrawString($@"", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
+            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0)));
                     }
                     else
                     {
@@ -109,9 +107,8 @@ namespace Prireto.Game.Scene
                         {
                             draw_strings.RemoveAt(draw_strings.Count() - 1);
                         }
-                        DrawString newDrawString = new DrawString($@"{message_text_now_line}", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
-                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0));
-                        draw_strings.Add(newDrawString);
+                        draw_strings.Add(new DrawString($@"{message_text_now_line}", Prireto.prireto.game_app.font_family, FontStyle.Bold, 12f,
+                            new SolidBrush(Color.FromArgb(255, 255, 255, 255)), new Pen(Color.FromArgb(0, 255, 255, 255), 0)));
                     }
 
 

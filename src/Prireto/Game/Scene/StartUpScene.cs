@@ -19,16 +19,13 @@ namespace Prireto.Game.Scene
             switch (mode)
             {
                 case 0:
-                    Scene.BattleScene scene = new Scene.BattleScene();
-                    Prireto.prireto.game_app.scene_manager.NextScene(scene);
+                    Prireto.prireto.game_app.scene_manager.NextScene(new Scene.BattleScene());
                     break;
                 case 1:
-                    var scene2=new StartMenuScene();
-                    Prireto.prireto.game_app.scene_manager.NextScene(scene2);
+                    Prireto.prireto.game_app.scene_manager.NextScene(new StartMenuScene());
                     break;
                 case 2:
-                    var scene1 = new Scene.GameOverScene(270);
-                    Prireto.prireto.game_app.scene_manager.NextScene(scene1);
+                    Prireto.prireto.game_app.scene_manager.NextScene(new Scene.GameOverScene(270));
                     break;
             }
         }

@@ -154,7 +154,7 @@ namespace Prireto.Game.Character.Enemy
                 // the position), so it eases to 0 instead of snapping when the timer runs out.
                 if (start_timer < 30)
                 {
-                    return -(int)(start_pos * (((double)start_timer) / 30.0));
+                    return -(int)(start_pos * (start_timer / 30.0));
                 }
                 else
                 {

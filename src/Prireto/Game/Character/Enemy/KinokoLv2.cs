@@ -94,7 +94,7 @@ namespace Prireto.Game.Character.Enemy
 
                         main_chain.actions.Add(new TimeSequenceAction_Action(() =>
                         {
-                            var None = new Sound("data/sound/戦闘／ダメージを受けた/A5_04105.WAV",0.7);
+                            new Sound("data/sound/戦闘／ダメージを受けた/A5_04105.WAV",0.7);
                         }));
                         main_chain.actions.Add(new TimeSequenceAction_TargetAction((List<CharacterBase> characters) =>
                         {
