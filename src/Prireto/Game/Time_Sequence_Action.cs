@@ -46,8 +46,8 @@ namespace Prireto.Game
                 case Step.LockBefore:
                     // The actor is always locked along with its free targets, so it cannot be
                     // picked up by a second action while this one runs.
-                    List<Character.CharacterBase> targetss = new List<Character.CharacterBase>();
-                        targetss.Add(character);
+                    List<Character.CharacterBase> lock_targets = new List<Character.CharacterBase>();
+                        lock_targets.Add(character);
                     targets = battle_scene.character_manager.GetCharacters(character, target_command);
                     bool is_enable = true;
                     foreach (var tar in targets)
@@ -61,7 +61,7 @@ namespace Prireto.Game
                         // locked by another action blocks the whole lock step.
                         if (tar.sequence_lock == null)
                         {
-                            targetss.Add(tar);
+                            lock_targets.Add(tar);
                         }
                         else if (tar.sequence_lock!=this)
                         {
@@ -73,7 +73,7 @@ namespace Prireto.Game
                     if (is_enable)
                     {
                         Console.WriteLine($"lock start --- {GetHashCode()}");
-                        foreach (var tar in targetss)
+                        foreach (var tar in lock_targets)
                         {
                             tar.sequence_lock = this;
                         }

@@ -41,9 +41,9 @@ namespace Prireto.Game.Character
 			this.battle_scene = battle_scene;
 		}
 
-		private bool CheckBattleEffectsClass<Type>(BattleEffectBase b1, BattleEffectBase b2)
+		private bool CheckBattleEffectsClass<T>(BattleEffectBase b1, BattleEffectBase b2)
 		{
-			if (b1 is Type && b2 is Type)
+			if (b1 is T && b2 is T)
 			{
 				return true;
 			}

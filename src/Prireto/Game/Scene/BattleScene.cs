@@ -167,16 +167,16 @@ namespace Prireto.Game.Scene
 
 
             //味方勢全滅
-            int member_limitless_count = 0;
+            int member_down_count = 0;
             foreach (var chara in characters)
             {
                 if (chara.status.hp == 0 && chara.status.group == "味方")
                 {
-                    member_limitless_count += 1;
+                    member_down_count += 1;
                 }
             }
             // The count is fixed at three, matching the three allies created in the constructor.
-            if (member_limitless_count == 3)
+            if (member_down_count == 3)
             {
                 Prireto.prireto.game_app.scene_manager.NextScene(new Scene.GameOverScene(score));
             }
@@ -223,12 +223,12 @@ namespace Prireto.Game.Scene
             battle_stage.DrawStage();
             // Orders characters by rect Y, larger first, with an insertion sort, so the ones lower
             // on screen draw later and overlap the rest.
-            var new_l = new List<Character.CharacterBase>();
+            var sorted_characters = new List<Character.CharacterBase>();
             foreach(var chara in characters)
             {
                 int add_key = chara.status.square.rect.Y;
                 int index = 0;
-                foreach(var c_chara in new_l)
+                foreach(var c_chara in sorted_characters)
                 {
                     if(chara != c_chara)
                     {
@@ -243,15 +243,15 @@ namespace Prireto.Game.Scene
                         }
                     }
                 }
-                new_l.Insert(index, chara);
+                sorted_characters.Insert(index, chara);
             }
 
-            foreach (var chara in new_l)
+            foreach (var chara in sorted_characters)
             {
                 chara.Draw();
             }
             // The UI is drawn in a second pass so no character's body covers another's UI.
-            foreach(var chara in new_l)
+            foreach(var chara in sorted_characters)
             {
                 chara.DrawUI();
             }
@@ -329,15 +329,15 @@ namespace Prireto.Game.Scene
             foreach (var cl_chara in charas_lock)
             {
                 Console.WriteLine($"release? {cl_chara.GetHashCode()}");
-                bool is_exsist = true;
+                bool is_stale = true;
                 foreach (var cl_chara_re in charas_lock_reserve)
                 {
                     if (cl_chara == cl_chara_re)
                     {
-                        is_exsist = false;
+                        is_stale = false;
                     }
                 }
-                if (is_exsist)
+                if (is_stale)
                 {
                     Console.WriteLine($"err lock release {cl_chara.status.group} ({cl_chara.status.square.pos.X},{cl_chara.status.square.pos.Y}) {cl_chara.sequence_lock.GetHashCode()}");
                     cl_chara.sequence_lock = null;
