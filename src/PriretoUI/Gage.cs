@@ -60,7 +60,7 @@ namespace PriretoUI
                     Prireto.Prireto.prireto.draw_manager.DrawReact(_x + width / 2 + border, _y, 1, height_half + border_size, 0);
                 }
 
-                for (int line = 0; line < 10; ++line)
+                for (int line = 0; line < height; ++line)
                 {
                     if (row * height + line >= now_)
                     {
