@@ -335,11 +335,11 @@ namespace GameCommon
                 {
                     DoublePoint p1 = pc.p1;
                     DoublePoint p2 = pc.p2;
-                    double p2toplen = pos - now_range;
-                    double p1toplen = pc.range - p2toplen;
+                    double p1toplen = pos - now_range;
+                    double p2toplen = pc.range - p1toplen;
                     // Linear blend inside the step: weight for p2 grows with distance past p1.
-                    double x = ( p1.x * p1toplen + p2.x * p2toplen ) / pc.range;
-                    double y = ( p1.y * p1toplen + p2.y * p2toplen ) / pc.range;
+                    double x = ( p1.x * p2toplen + p2.x * p1toplen ) / pc.range;
+                    double y = ( p1.y * p2toplen + p2.y * p1toplen ) / pc.range;
                     return new DoublePoint( x, y );
                 }
                 now_range += pc.range;
@@ -357,8 +357,6 @@ namespace GameCommon
         public List<RoadLinePoint> GetRoadLinePointList( double detail, double road_width )
         {
             List<RoadLinePoint> wlist = new List<RoadLinePoint>();
-
-            double index_length = CountIndex();
             // The last pair can request i + detail above 1, which GetPointByRange clamps to the
             // end, giving a zero-length segment.
             for( double i = 0; i <= 1.0; i += detail )
@@ -424,9 +422,9 @@ namespace GameCommon
             return rot;
         }
 
-        static double ArcToRadians( double arc )
+        static double RadiansToDegrees( double radians )
         {
-            return arc / Math.PI * 180.0;
+            return radians / Math.PI * 180.0;
         }
     };
 

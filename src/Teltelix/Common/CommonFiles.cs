@@ -11,9 +11,9 @@ namespace Teltelix.Common
     {
         public static string GetFileName(string str)
         {
-            string a = str.Substring(str.LastIndexOf('\\') + 1);
-            a = a.Substring(0, a.LastIndexOf('.'));
-            return a;
+            string file_name = str.Substring(str.LastIndexOf('\\') + 1);
+            file_name = file_name.Substring(0, file_name.LastIndexOf('.'));
+            return file_name;
         }
         public static string GetDirectory(string path)
         {

@@ -79,12 +79,10 @@ namespace Teltelix.Teltelix
                 System.Drawing.Imaging.ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
             // Bitmapに書き込む
-            int vImageStride = bmpData.Stride;
-            var Scan0 = bmpData.Scan0;
             // A single straight copy works because a 32bpp bitmap's stride is width × 4, so the
             // rows line up with no padding. The bytes are taken in the bitmap's in-memory order
             // for Format32bppArgb.
-            Marshal.Copy(pixels, 0, Scan0, pixels.Length);
+            Marshal.Copy(pixels, 0, bmpData.Scan0, pixels.Length);
 
             bmp.UnlockBits(bmpData);
 
