@@ -32,7 +32,7 @@ namespace Prireto.Tests
                 Assert.Equal(40, width);
                 GL.Color4(1d, 1d, 1d, 1d);
                 // Centred on the 1280x720 screen: x 620..660 and y 350..370, y upwards.
-                game.P.draw_manager.DrawReact(0, 0, 40, 20);
+                game.P.draw_manager.DrawRect(0, 0, 40, 20);
                 Assert.Equal(Color.Red.ToArgb(), Game.Pixel(625, 365).ToArgb());
                 Assert.Equal(Color.Lime.ToArgb(), Game.Pixel(655, 365).ToArgb());
                 Assert.Equal(Color.Yellow.ToArgb(), Game.Pixel(625, 355).ToArgb());

@@ -25,7 +25,7 @@ namespace Prireto
         /// x, y give the centre, w, h the size in pixels, and rot is in degrees. It resets the
         /// modelview matrix on every call.
         /// </summary>
-        public void DrawReact( double x, double y, double w, double h, double rot = 0 )
+        public void DrawRect( double x, double y, double w, double h, double rot = 0 )
         {
             GL.LoadIdentity();
             // Dividing by 1280 and 720 and multiplying by 2 maps pixels to normalised device
@@ -230,7 +230,7 @@ namespace Prireto
 
                             // The y axis points up on screen, so offsets are subtracted when
                             // moving downward.
-                            Prireto.prireto.draw_manager.DrawReact( wx + item.offset_x + item.bitmap.Width / 2.0, wy - item.offset_y - item.bitmap.Height / 2.0, item.bitmap.Width, item.bitmap.Height, 0 );
+                            Prireto.prireto.draw_manager.DrawRect( wx + item.offset_x + item.bitmap.Width / 2.0, wy - item.offset_y - item.bitmap.Height / 2.0, item.bitmap.Width, item.bitmap.Height, 0 );
 
                             // Advance uses the glyph's own bounds, making spacing proportional
                             // rather than fixed.
@@ -262,7 +262,7 @@ namespace Prireto
                             GL.Color4( OpenTK.Graphics.Color4.White );
                             item.texture.Bind();
 
-                            Prireto.prireto.draw_manager.DrawReact( wx + item.offset_x + item.bitmap.Width / 2.0 - whole_width, wy - item.offset_y - item.bitmap.Height / 2.0, item.bitmap.Width, item.bitmap.Height, 0 );
+                            Prireto.prireto.draw_manager.DrawRect( wx + item.offset_x + item.bitmap.Width / 2.0 - whole_width, wy - item.offset_y - item.bitmap.Height / 2.0, item.bitmap.Width, item.bitmap.Height, 0 );
 
                             wx += this.font_margin + item.bounds_w + item.offset_x;
                             if( max_height < ( item.offset_y + item.bounds_h ) )

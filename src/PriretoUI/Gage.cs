@@ -40,24 +40,24 @@ namespace PriretoUI
                 _y = (float)y + row*height_half ;
 
                 GL.Color4(0.6, 0.6, 0.6, 1.0);
-                Prireto.Prireto.prireto.draw_manager.DrawReact(_x, _y, width, height_half, 0);
+                Prireto.Prireto.prireto.draw_manager.DrawRect(_x, _y, width, height_half, 0);
 
                 GL.Color4(0.0, 0.0, 0.0, 1.0);
                 for (int border = 0; border < border_size; ++border)
                 {
-                    Prireto.Prireto.prireto.draw_manager.DrawReact(_x, _y-height_half/2+border, width+border_size, 1, 0);
+                    Prireto.Prireto.prireto.draw_manager.DrawRect(_x, _y-height_half/2+border, width+border_size, 1, 0);
                 }
                 for (int border = 0; border < border_size; ++border)
                 {
-                    Prireto.Prireto.prireto.draw_manager.DrawReact(_x, _y+height_half/2 + border, width + border_size, 1, 0);
+                    Prireto.Prireto.prireto.draw_manager.DrawRect(_x, _y+height_half/2 + border, width + border_size, 1, 0);
                 }
                 for (int border = 0; border < border_size; ++border)
                 {
-                    Prireto.Prireto.prireto.draw_manager.DrawReact(_x - width / 2 + border, _y, 1, height_half+border_size, 0);
+                    Prireto.Prireto.prireto.draw_manager.DrawRect(_x - width / 2 + border, _y, 1, height_half+border_size, 0);
                 }
                 for (int border = 0; border < border_size; ++border)
                 {
-                    Prireto.Prireto.prireto.draw_manager.DrawReact(_x + width / 2 + border, _y, 1, height_half + border_size, 0);
+                    Prireto.Prireto.prireto.draw_manager.DrawRect(_x + width / 2 + border, _y, 1, height_half + border_size, 0);
                 }
 
                 for (int line = 0; line < height; ++line)
@@ -71,7 +71,7 @@ namespace PriretoUI
                         GL.Color4(color_r, color_g, color_b, 1);
                     }
 
-                    Prireto.Prireto.prireto.draw_manager.DrawReact(_x, _y + line - 4, width - border_size, 1, 0);
+                    Prireto.Prireto.prireto.draw_manager.DrawRect(_x, _y + line - 4, width - border_size, 1, 0);
                 }
 
             }

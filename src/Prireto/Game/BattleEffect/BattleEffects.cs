@@ -66,7 +66,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_otl.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 
@@ -111,7 +111,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_ydk.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 
@@ -167,7 +167,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_hiroic_drive.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 
@@ -199,7 +199,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_magic_boost.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 
@@ -242,7 +242,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_desumaachi.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 
@@ -272,7 +272,7 @@ namespace Prireto.Game.BattleEffect
         {
             Prireto.prireto.game_app.textures.battle_effects_damage_0.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x, y, 20, 20, 0);
+            Prireto.prireto.draw_manager.DrawRect(x, y, 20, 20, 0);
         }
     }
 

@@ -65,7 +65,7 @@ namespace Prireto.Game.BattleStage
 
             foreach (var i in squares)
             {
-                Prireto.prireto.draw_manager.DrawReact(i.rect.X, i.rect.Y, i.rect.Width, i.rect.Height, 0);
+                Prireto.prireto.draw_manager.DrawRect(i.rect.X, i.rect.Y, i.rect.Width, i.rect.Height, 0);
             }
 
 
@@ -77,7 +77,7 @@ namespace Prireto.Game.BattleStage
                 var s = GetSquare("敵", enemy_target_pos.X, enemy_target_pos.Y);
                 Prireto.prireto.game_app.textures.cursor_texture.Bind();
                 GL.Color4(1d, 1d, 1d, 1d);
-                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
+                Prireto.prireto.draw_manager.DrawRect(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
                 
             }
             if (friend_target != null)
@@ -85,7 +85,7 @@ namespace Prireto.Game.BattleStage
                 var s = friend_target.status.square;
                 Prireto.prireto.game_app.textures.cursor_texture.Bind();
                 GL.Color4(1d, 1d, 1d, 1d);
-                Prireto.prireto.draw_manager.DrawReact(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
+                Prireto.prireto.draw_manager.DrawRect(s.rect.X, s.rect.Y, SQUARE_SIZE, SQUARE_SIZE, 0);
             }
         }
 

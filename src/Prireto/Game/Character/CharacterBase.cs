@@ -412,7 +412,7 @@ namespace Prireto.Game.Character
 				//カラー設定
 				GL.Color4(1.0, 1.0, 1.0, 1.0);
 
-				Prireto.prireto.draw_manager.DrawReact(x + ox, y - 116 + 30, 24, 24, 0.0);
+				Prireto.prireto.draw_manager.DrawRect(x + ox, y - 116 + 30, 24, 24, 0.0);
 
 				effect.Draw(x + ox, y - 116 + 30);
 

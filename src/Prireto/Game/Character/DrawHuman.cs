@@ -215,7 +215,7 @@ namespace Prireto.Game.Character
         {
             texture.Bind();
             OpenTK.Graphics.OpenGL.GL.Color4(1.0, 1.0, 1.0, 1.0);
-            prireto.draw_manager.DrawReact(x, y, w, h, rot);
+            prireto.draw_manager.DrawRect(x, y, w, h, rot);
         }
 
         public void Dispose()

@@ -74,7 +74,7 @@ namespace Prireto.Game.Scene
             GL.BindTexture(TextureTarget.Texture2D, 0);
             GL.Color4(red, green, blue, 1);
 
-            Prireto.prireto.draw_manager.DrawReact(0, 0, 1280, 720, 0);
+            Prireto.prireto.draw_manager.DrawRect(0, 0, 1280, 720, 0);
 
 
             if (title_image == null)
@@ -84,7 +84,7 @@ namespace Prireto.Game.Scene
             title_image.Bind();
 
             GL.Color4(1d, 1, 1, 1);
-            Prireto.prireto.draw_manager.DrawReact(start_x,start_y, 1000, 1000, 0);
+            Prireto.prireto.draw_manager.DrawRect(start_x,start_y, 1000, 1000, 0);
 
             
             message_timer++;

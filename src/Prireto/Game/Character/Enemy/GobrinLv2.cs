@@ -45,7 +45,7 @@ namespace Prireto.Game.Character.Enemy
             // Resets the current OpenGL colour to opaque white so that a tint left by earlier
             // drawing does not colour this texture.
             GL.Color4(1d, 1d, 1d, 1d);
-            prireto.draw_manager.DrawReact(draw_x + effect_x, draw_y + effect_y, 300, 300, 0);
+            prireto.draw_manager.DrawRect(draw_x + effect_x, draw_y + effect_y, 300, 300, 0);
         }
 
         public override void Update()

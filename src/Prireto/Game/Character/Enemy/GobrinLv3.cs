@@ -36,7 +36,7 @@ namespace Prireto.Game.Character.Enemy
             GetOffsetByEffect(out ox, out oy);
             this.texture.Bind();
             GL.Color4(1.0, 1.0, 1.0, 1.0);
-            Prireto.prireto.draw_manager.DrawReact(mx + ox, my + oy, 300, 300, 0);
+            Prireto.prireto.draw_manager.DrawRect(mx + ox, my + oy, 300, 300, 0);
         }
         public override void Update()
         {

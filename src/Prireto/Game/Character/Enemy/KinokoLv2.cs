@@ -47,7 +47,7 @@ namespace Prireto.Game.Character.Enemy
 
             texture.Bind();
             GL.Color4(1d, 1d, 1d, 1d);
-            Prireto.prireto.draw_manager.DrawReact(x + efx, y + efy, 300, 300, 0);
+            Prireto.prireto.draw_manager.DrawRect(x + efx, y + efy, 300, 300, 0);
         }
 
         public override void Update()
