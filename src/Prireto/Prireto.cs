@@ -222,7 +222,6 @@ namespace Prireto
             {
                 case HorizontalPosType.Left:
                     {
-                        double max_height = 0;
                         foreach( DrawStringChar item in items )
                         {
                             GL.Color4( OpenTK.Graphics.Color4.White );
@@ -235,10 +234,6 @@ namespace Prireto
                             // Advance uses the glyph's own bounds, making spacing proportional
                             // rather than fixed.
                             wx += this.font_margin + item.bounds_w + item.offset_x;
-                            if( max_height < ( item.offset_y + item.bounds_h ) )
-                            {
-                                max_height = ( item.offset_y + item.bounds_h );
-                            }
                         }
 
                         wx -= this.font_margin;
@@ -248,8 +243,6 @@ namespace Prireto
                 // at x.
                 case HorizontalPosType.Right:
                     {
-                        double max_height = 0;
-
                         double whole_width = 0;
                         foreach( DrawStringChar item in items )
                         {
@@ -265,10 +258,6 @@ namespace Prireto
                             Prireto.prireto.draw_manager.DrawRect( wx + item.offset_x + item.bitmap.Width / 2.0 - whole_width, wy - item.offset_y - item.bitmap.Height / 2.0, item.bitmap.Width, item.bitmap.Height, 0 );
 
                             wx += this.font_margin + item.bounds_w + item.offset_x;
-                            if( max_height < ( item.offset_y + item.bounds_h ) )
-                            {
-                                max_height = ( item.offset_y + item.bounds_h );
-                            }
                         }
                         wx -= this.font_margin;
                     }
